@@ -44,7 +44,7 @@ namespace SCILauncher
         [DllImport("winmm.dll", SetLastError = true)]
         private static extern uint midiOutGetNumDevs();
 
-        [DllImport("winmm.dll", SetLastError = true)]
+        [DllImport("winmm.dll", SetLastError = true, CharSet = CharSet.Unicode)]
         static extern uint midiOutGetDevCaps(UIntPtr uDeviceID, out MIDIOUTCAPS caps, uint cbMidiOutCaps);
 
         /// <summary>
