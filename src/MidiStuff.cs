@@ -63,11 +63,10 @@ namespace SCILauncher
             for (int i = 0; i < midiOutGetNumDevs(); ++i)
             {
                 var caps = new MIDIOUTCAPS();
-                // The return code is ignored, so a failed query still reaches the name check
-                // below.
-                midiOutGetDevCaps(i, out caps);
+                // A failed query leaves caps unfilled, so only a successful one reaches the name
+                // check below.
                 // When several names contain "MT-32", the highest index wins; -1 means no match.
-                if (caps.szPname.Contains("MT-32"))
+                if (midiOutGetDevCaps(i, out caps) == 0 && caps.szPname.Contains("MT-32"))
                     result = i;
                 // Lists every device on the console whatever its name, to help with diagnosis.
                 Console.WriteLine("{0}. {1}", i, caps.szPname);
